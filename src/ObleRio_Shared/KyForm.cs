@@ -85,7 +85,7 @@ namespace ObleRio
                     await Task.Delay(1500);
                     try { await PrepareShotAsync(); } catch { }
                     await Task.Delay(1500);
-                    var target = (Form)ShotTarget ?? this;
+                    var target = ShotTarget ?? this;
                     if (about)
                     {
                         var a = new KyAbout(_title, _subtitle, _aboutText) { StartPosition = FormStartPosition.CenterParent };
