@@ -47,10 +47,10 @@ namespace ObleRio
             var stripe = new Panel { Dock = DockStyle.Top, Height = 4 };
             stripe.Paint += (s, e) =>
             {
-                int W = stripe.Width; int h = 4;
-                int r = W * 62 / 100;
+                int w = stripe.Width; int h = 4;
+                int r = w * 62 / 100;
                 using (var b = new SolidBrush(Ky.Red)) e.Graphics.FillRectangle(b, 0, 0, r, h);
-                using (var b = new SolidBrush(Ky.Yellow)) e.Graphics.FillRectangle(b, r, 0, W - r, h);
+                using (var b = new SolidBrush(Ky.Yellow)) e.Graphics.FillRectangle(b, r, 0, w - r, h);
             };
             stripe.Resize += (s, e) => stripe.Invalidate();
 
