@@ -53,7 +53,7 @@ namespace ObleRio.FaylKicildici
             grid.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 150));
             grid.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 200));
 
-            Label L(string w) => new Label { Text = w, ForeColor = Ky.Dark, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft };
+            Label L(string t) => new Label { Text = t, ForeColor = Ky.Dark, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft };
 
             foreach (var tb in new[] { _db, _file })
             { tb.Font = Ky.UiFont; tb.Dock = DockStyle.Fill; tb.Margin = new Padding(0, 5, 10, 5); }
